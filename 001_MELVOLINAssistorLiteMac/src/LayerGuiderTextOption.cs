@@ -1,0 +1,39 @@
+using System;
+using System.Linq;
+using MonoMac.Foundation;
+using MonoMac.AppKit;
+
+namespace MELVOLIN.Assistor.Lite.Mac
+{
+	/// <summary>
+	/// Window class for a text option sheet, registered so the XIB can instantiate it.
+	/// </summary>
+	[ Register ( "LayerGuiderTextOption" ) ]
+	public class LayerGuiderTextOption : NSWindow
+	{
+		// Called when created from unmanaged code
+		public LayerGuiderTextOption ( IntPtr handle ) : base ( handle )
+		{
+			Initialize ();
+		}
+
+		// Called when created directly from a XIB file
+		[ Export ( "initWithCoder:" ) ]
+		public LayerGuiderTextOption ( NSCoder coder ) : base ( coder )
+		{
+			Initialize ();
+		}
+
+		// Shared initialization code
+		void Initialize ()
+		{
+		}
+
+		/// <summary>
+		/// Holds no outlets, so there is nothing to release.
+		/// </summary>
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,103 @@
+using System;
+
+using System.ComponentModel.Composition;
+
+using MELVOLIN.Common.Framework;
+
+using MonoMac.Foundation;
+
+namespace MELVOLIN.Assistor.Lite.Mac
+{
+    [Export(typeof(ISettingContext))]
+    public class SettingContext : ISettingContext
+    {
+        #region Private Members
+
+        private NSDictionary settings = null;
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Reads Settings.plist from the app's resource folder. If the file is absent, settings
+        /// stays null and every member below throws.
+        /// </summary>
+        public SettingContext()
+        {
+                string data_path = NSBundle.MainBundle.ResourcePath;
+            	settings = NSDictionary.FromFile(data_path+"/Settings.plist");
+        }
+        #endregion
+
+        #region ISettingContext Members
+
+        /// <summary>
+        /// Returns true whenever the key exists, whatever the value stored under it.
+        /// </summary>
+        public bool GetBoolean(string key, bool defaultValue = false)
+        {
+            NSObject value = null;
+
+            if (settings.TryGetValue((NSString)key, out value))
+            {
+                return true;
+            }
+
+            return defaultValue;
+        }
+
+        public string GetString(string key, string defaultValue = "")
+        {
+            NSObject value;
+
+            if (settings.TryGetValue((NSString)key, out value))
+            {
+                // Assumes the value is an NSString; any other type stored under the key makes this
+                // throw.
+                return (value as NSString).ToString();
+            }
+
+            return defaultValue;
+        }
+
+        /// <summary>
+        /// Writes back into the app bundle's resource folder.
+        /// </summary>
+        public void Save()
+        {
+			string data_path = NSBundle.MainBundle.ResourcePath;
+            settings.WriteToFile(data_path + "/Settings.plist", true);
+        }
+
+        public void SetBoolean(string key, bool value)
+        {
+            
+        }
+
+        public void SetString(string key, string value)
+        {
+            settings.SetValueForKey(new NSString(value), new NSString(key));
+        }
+
+        public bool Contains(string key)
+        {
+            return settings.ContainsKey(new NSString(key));
+        }
+        #endregion
+
+        #region IInitializer Members
+
+        public void Initialize(IContextManager contextManager)
+        {
+            Owner = contextManager;
+        }
+
+        public IContextManager Owner { get; private set; }
+        #endregion
+
+        #region IContext Members
+
+        public event EventHandler Loaded;
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using MonoMac.Foundation;
+using MELVOLIN.Assistor.Lite.Tools;
+
+namespace MELVOLIN.Assistor.Lite.Mac {
+    /// <summary>
+    /// Carries the newly selected tool together with its metadata.
+    /// </summary>
+    public delegate void SelectedToolChangedEventHandler(ILiteTool tool, ILiteToolMetadata metadata);
+}
