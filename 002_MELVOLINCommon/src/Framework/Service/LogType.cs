@@ -1,0 +1,21 @@
+namespace MELVOLIN.Common.Framework.Service
+{
+    public enum LogType
+    {
+        Basic,
+        Info,
+        INFO = Info,
+        System
+    }
+
+    public enum LogSubType
+    {
+        AssistorLoad,
+        AssistorExit,
+        ToolChanged,
+        Tool,
+        TOOL = Tool,
+        Engine,
+        Operation
+    }
+}

@@ -1,0 +1,2 @@
+// Removes every guide of the document.
+app.activeDocument.guides.removeAll();
