@@ -6,7 +6,7 @@ using MELVOLIN.Common.Framework;
 using MELVOLIN.Assistor.Lite.Core.ContextManager;
 using MELVOLIN.Assistor.Lite.Core.Contexts;
 using MELVOLIN.Common.Framework.Service;
-using MELVOLIN.Common.Photoshop.Service.Remote;
+using MELVOLIN.Assistor.Lite.Engine;
 using System.Collections.Generic;
 
 namespace MELVOLIN.Assistor.Lite.Mac {

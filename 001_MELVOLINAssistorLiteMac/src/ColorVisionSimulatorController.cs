@@ -10,6 +10,8 @@ namespace MELVOLIN.Assistor.Lite.Mac
 	using MELVOLIN.Common.Framework;
 	using MELVOLIN.Common.Framework.Service;
 	using MELVOLIN.Common.Media;
+	using MELVOLIN.Assistor.Lite.Engine;
+	using MELVOLIN.Assistor.Lite.Core.ContextManager;
 
 	[System.ComponentModel.Composition.Export (typeof(ILiteTool))]
 	[System.ComponentModel.Composition.ExportMetadata ("Name", "Color Vision Simulator")]

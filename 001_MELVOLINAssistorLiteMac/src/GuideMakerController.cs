@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
-using MELVOLIN.Common.Photoshop.Repository;
 using MELVOLIN.Common.Update.Mac;
-using MELVOLIN.Common.Update.Mac.Resources;
 using System.ComponentModel.Composition;
 using MELVOLIN.Assistor.Lite.Engine;
 using MELVOLIN.Common.Framework;
 using MELVOLIN.Common.Framework.Service;
 using MELVOLIN.Common.Photoshop.Script;
+using MELVOLIN.Assistor.Lite.Core.ContextManager;
 
 namespace MELVOLIN.Assistor.Lite.Mac
 {

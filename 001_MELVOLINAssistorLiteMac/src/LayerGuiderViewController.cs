@@ -4,6 +4,7 @@ using MonoMac.AppKit;
 using MonoMac.Foundation;
 using System.Collections.Generic;
 using MELVOLIN.Assistor.Lite.Tools;
+using MELVOLIN.Assistor.Lite.Engine;
       
       
 namespace MELVOLIN.Assistor.Lite.Mac {      
@@ -226,6 +227,88 @@ namespace MELVOLIN.Assistor.Lite.Mac {
             }
 
             base.Close();
+        }
+    }
+
+    /// <summary>
+    /// The Layer Guider tool: its panel opens the option sheets on the tool's options.
+    /// </summary>
+    [System.ComponentModel.Composition.Export(typeof(ILiteTool))]
+    [System.ComponentModel.Composition.ExportMetadata("Name", "Layer Guider")]
+    [System.ComponentModel.Composition.ExportMetadata("IconSelected", "tab_layer.png")]
+    [System.ComponentModel.Composition.ExportMetadata("Height", 120.0)]
+    [Register("LayerGuiderViewController")]
+    public class LayerGuiderViewController : NSViewController, ILiteTool
+    {
+        public LayerGuiderViewController(IntPtr handle) : base(handle)
+        {
+            Initialize();
+        }
+
+        [Export("initWithCoder:")]
+        public LayerGuiderViewController(NSCoder coder) : base(coder)
+        {
+            Initialize();
+        }
+
+        public LayerGuiderViewController() : base("LayerDescriptor", NSBundle.MainBundle)
+        {
+            Initialize();
+        }
+
+        /// <summary>
+        /// The options every sheet edits, read from the settings when the tool is created.
+        /// </summary>
+        public LayerGuiderOptions Options { get; private set; }
+
+        void Initialize()
+        {
+            Options = new LayerGuiderOptions();
+        }
+
+        public new LayerDescriptor View
+        {
+            get { return (LayerDescriptor)base.View; }
+        }
+
+        [Outlet]
+        NSButton GeneralOptionButton { get; set; }
+
+        [Outlet]
+        NSButton TextOptionButton { get; set; }
+
+        [Outlet]
+        NSButton SizeOptionButton { get; set; }
+
+        [Outlet]
+        NSButton DistanceOptionButton { get; set; }
+
+        [Outlet]
+        NSButton PositionOptionButton { get; set; }
+
+        [Outlet]
+        NSButton GuideBoxOptionButton { get; set; }
+
+        [Outlet]
+        NSButton SnipsOptionButton { get; set; }
+
+        public override void LoadView()
+        {
+            base.LoadView();
+            // A sheet adds its items and handlers when shown, so each click makes a new one.
+            GeneralOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderOptionsWindowController());
+            TextOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderTextOptionController());
+            SizeOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderSizeOptionController());
+            DistanceOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderDistanceOptionController());
+            PositionOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderPositionOptionController());
+            GuideBoxOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderGuideBoxOptionController());
+            SnipsOptionButton.Activated += (sender, e) => ShowOption(new LayerGuiderSnipsOptionController());
+        }
+
+        void ShowOption(OptionWindowController sheet)
+        {
+            sheet.Options = Options;
+            sheet.ShowOption();
         }
     }
 }

@@ -6,6 +6,7 @@ using MonoMac.AppKit;
 using System.Collections.Generic;
 using MELVOLIN.Common.Framework;
 using MELVOLIN.Assistor.Lite.Core.ContextManager;
+using MELVOLIN.Assistor.Lite.Engine;
 
 namespace MELVOLIN.Assistor.Lite.Mac {
 	#region - Class LiteToolbar -

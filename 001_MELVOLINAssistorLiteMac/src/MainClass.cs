@@ -1,14 +1,11 @@
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 using MELVOLIN.Assistor.Lite.Engine;
-using MELVOLIN.Common.Photoshop.Service.Remote.LITE;
-using MELVOLIN.Common.Photoshop.Core.Contexts;
 using MELVOLIN.Common.Framework;
 using MELVOLIN.Assistor.Lite.Core.ContextManager;
 using MELVOLIN.Assistor.Lite.Core.Contexts;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Json;
-using MELVOLIN.Common.Framework.Service.Logger;
 using System.Security.Cryptography;
 
 namespace MELVOLIN.Assistor.Lite.Mac

@@ -8,8 +8,7 @@ using MELVOLIN.Common.Framework;
 using MELVOLIN.Assistor.Lite.Core.ContextManager;
 using MELVOLIN.Assistor.Lite.Core.Contexts;
 using MELVOLIN.Common.Framework.Service;
-using MELVOLIN.Common.Photoshop.Core.Contexts;
-using MELVOLIN.Common.Photoshop.Service.Remote;
+using MELVOLIN.Assistor.Lite.Engine;
 using MELVOLIN.Common.Photoshop;
 using MELVOLIN.Common.Photoshop.Script;
 

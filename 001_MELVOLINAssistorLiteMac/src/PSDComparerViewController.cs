@@ -4,7 +4,6 @@ using MonoMac.Foundation;
 using System.ComponentModel.Composition;
 
 using MELVOLIN.Common.Framework;
-using MELVOLIN.Assistor.Lite.Common;
 using MELVOLIN.Assistor.Lite.Engine;
 using MELVOLIN.Common.Photoshop;
 using MELVOLIN.Common.Update.Mac;

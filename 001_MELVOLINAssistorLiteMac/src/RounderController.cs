@@ -7,7 +7,7 @@ using MonoMac.Foundation;
 using MELVOLIN.Common.Framework;
 using MELVOLIN.Common.Framework.Service;
 using MELVOLIN.Common.Photoshop.Script;
-using MELVOLIN.Assistor.Lite.Common;
+using MELVOLIN.Assistor.Lite.Core.ContextManager;
 using MELVOLIN.Assistor.Lite.Engine;
 
 using System.ComponentModel.Composition;

@@ -8,7 +8,7 @@ using MonoMac.Foundation;
 
 namespace MELVOLIN.Assistor.Lite.Mac
 {
-    [Export(typeof(ISettingContext))]
+    [System.ComponentModel.Composition.Export(typeof(ISettingContext))]
     public class SettingContext : ISettingContext
     {
         #region Private Members

@@ -1,5 +1,6 @@
 using MonoMac.Foundation;
 using MELVOLIN.Assistor.Lite.Tools;
+using MELVOLIN.Assistor.Lite.Engine;
 
 namespace MELVOLIN.Assistor.Lite.Mac {
     /// <summary>

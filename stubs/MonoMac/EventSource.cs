@@ -193,7 +193,7 @@ namespace MonoMac.AppKit
 					Console.WriteLine ("  toolbar [{0}] selected={1}", string.Join ("|", window.Toolbar.Items.Select (i => i.Identifier)),
 						window.Toolbar.SelectedItemIdentifier);
 				foreach (var view in Views (window.ContentView).Skip (1)) {
-					Console.WriteLine ("  {0} {1} \"{2}\"{3}{4}", view.OutletName ?? "-", view.GetType ().Name, view.Text,
+					Console.WriteLine ("  {0} {1} \"{2}\"{3}{4}", view.OutletName ?? (view is NSButton ? ((NSButton)view).Cell.OutletName : null) ?? "-", view.GetType ().Name, view.Text,
 						view is NSControl && !((NSControl)view).Enabled ? " disabled" : "", view.Hidden ? " hidden" : "");
 					var matrix = view as NSMatrix;
 					if (matrix != null)
