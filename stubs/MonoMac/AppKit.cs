@@ -294,10 +294,13 @@ namespace MonoMac.AppKit
 
 		public override void PerformClick (NSObject sender) { }
 
-		/// <summary>The user picks the item with that title from the menu.</summary>
+		/// <summary>The user picks the item with that title (else, for image items, that tag) from the menu.</summary>
 		internal bool Choose (string title)
 		{
+			int tag;
 			var index = Array.FindIndex (Menu.ItemArray (), i => i.Title == title);
+			if (index < 0 && int.TryParse (title, out tag))
+				index = Array.FindIndex (Menu.ItemArray (), i => i.Tag == tag);
 			if (index < 0)
 				return false;
 			selected = index;
@@ -305,7 +308,9 @@ namespace MonoMac.AppKit
 			return true;
 		}
 
-		internal override string Text { get { return SelectedItem == null ? null : SelectedItem.Title; } }
+		internal override string Text {
+			get { return SelectedItem == null ? null : SelectedItem.Title == string.Empty ? "tag " + SelectedItem.Tag : SelectedItem.Title; }
+		}
 	}
 
 	public class NSComboBox : NSTextField

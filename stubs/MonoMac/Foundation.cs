@@ -7,6 +7,8 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo ("MELVOLIN.Tests")]
+
 namespace MonoMac.Foundation
 {
 	public delegate void NSAction ();
