@@ -1,0 +1,64 @@
+#!/usr/bin/env python3
+"""Stand-in for the update service behind UpdateContext.UpdateServiceUri, which can't be had here.
+
+It serves one release folder (a copy of the .app bundle's contents):
+  GET /update/GetLastestVersionFiles/{productId}/{alias}  the UpdateInformation JSON of the folder
+  GET /files/Contents/...                                  the folder's files
+The app reaches it unchanged through http_proxy=http://127.0.0.1:PORT, so the host it names
+needs no address here.
+
+usage: server.py RELEASE_FOLDER PORT
+"""
+import base64
+import hashlib
+import json
+import os
+import sys
+from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from urllib.parse import unquote, urlsplit
+
+FOLDER = os.path.realpath(sys.argv[1])
+PORT = int(sys.argv[2])
+
+
+def information(base_url):
+    """Each file's name relative to the folder, its MD5 as LocalFile.ComputeHash makes it, its length."""
+    items = []
+    for directory, _, files in os.walk(FOLDER):
+        for name in sorted(files):
+            path = os.path.join(directory, name)
+            with open(path, "rb") as f:
+                data = f.read()
+            items.append({
+                "FileName": "/" + os.path.relpath(path, FOLDER).replace(os.sep, "/"),
+                "MD5": base64.b64encode(hashlib.md5(data).digest()).decode(),
+                "Length": len(data),
+            })
+    return {"DownloadUrl": base_url, "BaseDirectory": "/files", "StartupFile": None,
+            "IsUploading": False, "Items": items}
+
+
+class Handler(BaseHTTPRequestHandler):
+    def do_GET(self):
+        url = urlsplit(self.path)
+        path = unquote(url.path)
+        if path.startswith("/update/GetLastestVersionFiles/"):
+            host = url.netloc or self.headers.get("Host", "127.0.0.1:%d" % PORT)
+            return self.reply(200, json.dumps(information("http://" + host)).encode(), "application/json")
+        if path.startswith("/files/"):
+            file = os.path.realpath(os.path.join(FOLDER, path[len("/files/"):]))
+            if file.startswith(FOLDER + os.sep) and os.path.isfile(file):
+                with open(file, "rb") as f:
+                    return self.reply(200, f.read(), "application/octet-stream")
+        self.reply(404, b"not found", "text/plain")
+
+    def reply(self, status, body, content_type):
+        self.send_response(status)
+        self.send_header("Content-Type", content_type)
+        self.send_header("Content-Length", str(len(body)))
+        self.end_headers()
+        self.wfile.write(body)
+
+
+if __name__ == "__main__":
+    ThreadingHTTPServer(("127.0.0.1", PORT), Handler).serve_forever()
