@@ -13,8 +13,7 @@ namespace MELVOLIN.Common.Framework.Service
         AssistorLoad,
         AssistorExit,
         ToolChanged,
-        Tool,
-        TOOL = Tool,
+        TOOL,
         Engine,
         Operation
     }
