@@ -464,10 +464,8 @@ namespace MonoMac.AppKit
 
 	public class NSFont : NSObject
 	{
-		public float PointSize { get; private set; }
-
-		public static NSFont BoldSystemFontOfSize (float fontSize) { return new NSFont { PointSize = fontSize }; }
-		public static NSFont ControlContentFontOfSize (float fontSize) { return new NSFont { PointSize = fontSize }; }
+		public static NSFont BoldSystemFontOfSize (float fontSize) { return new NSFont (); }
+		public static NSFont ControlContentFontOfSize (float fontSize) { return new NSFont (); }
 	}
 
 	public class NSFontManager : NSObject
@@ -515,9 +513,6 @@ namespace MonoMac.AppKit
 	{
 		readonly List<NSMenuItem> items = new List<NSMenuItem> ();
 
-		public NSMenu () { }
-		public NSMenu (string title) { Title = title; }
-
 		public string Title { get; set; }
 		public int Count { get { return items.Count; } }
 
@@ -564,7 +559,6 @@ namespace MonoMac.AppKit
 		readonly List<NSToolbarItem> items = new List<NSToolbarItem> ();
 
 		public NSToolbar (IntPtr handle) : base (handle) { }
-		public NSToolbar (string identifier) { }
 
 		public NSToolbarWillInsert WillInsertItem { get; set; }
 		public NSToolbarIdentifiers AllowedItemIdentifiers { get; set; }
@@ -614,10 +608,7 @@ namespace MonoMac.AppKit
 		public NSToolbar Toolbar { get; set; }
 		public NSView ContentView { get; set; }
 		public NSWindow AttachedSheet { get; internal set; }
-		public bool IsVisible { get; private set; }
 		public event EventHandler DidBecomeMain;
-
-		internal void SetInitialFrame (RectangleF frame) { Frame = frame; }
 
 		public void SetFrame (RectangleF frameRect, bool display, bool animate) { Frame = frameRect; }
 
@@ -626,7 +617,6 @@ namespace MonoMac.AppKit
 		internal void Order (bool front)
 		{
 			var app = NSApplication.SharedApplication;
-			IsVisible = front;
 			app.Windows.Remove (this);
 			if (front)
 				app.Windows.Add (this);

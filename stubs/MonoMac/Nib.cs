@@ -160,7 +160,7 @@ namespace MonoMac.AppKit
 			var window = created as NSWindow;
 			if (window != null) {
 				window.Title = (string)element.Attribute ("title") ?? string.Empty;
-				window.SetInitialFrame (Rect (element, "contentRect"));
+				window.SetFrame (Rect (element, "contentRect"), false, false);
 				foreach (var child in element.Elements ()) {
 					var key = (string)child.Attribute ("key");
 					if (key == "contentView")
