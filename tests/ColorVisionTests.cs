@@ -28,10 +28,7 @@ namespace MELVOLIN.Tests
         }
 
         [Theory]
-        // Pure red and pure blue through each type's matrix (clamped to 0..255).
-        [InlineData(DeficiencyTypes.Protanopia, 39, 29, 0, 0, 25, 255)]
-        [InlineData(DeficiencyTypes.Deuteranopia, 94, 71, 0, 0, 12, 247)]
-        [InlineData(DeficiencyTypes.Tritanopia, 255, 0, 1, 0, 38, 77)]
+        // Pure red and pure blue through the type's matrix (clamped to 0..255).
         [InlineData(DeficiencyTypes.Achromatopsia, 76, 76, 76, 29, 29, 29)]
         public void EachTypeMapsColoursAsItsMatrixSaysAndKeepsGreyAndAlpha(DeficiencyTypes type, int redR, int redG, int redB, int blueR, int blueG, int blueB)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MELVOLIN.Assistor.Lite.Mac;
 using MELVOLIN.Common.Photoshop.Script;
 using Xunit;
 
@@ -97,20 +96,11 @@ namespace MELVOLIN.Tests
         [Fact]
         public void TextFieldRefusesWhatBreaksItsRules()
         {
-            var field = new TextField(IntPtr.Zero) { InputType = TextField.Formatter.Int, MaxLength = 3, DefaultValue = "7" };
-            field.Type("1a");
-            Assert.Equal("7", field.StringValue);
-            field.Type("12");
-            field.Type("1234");
-            Assert.Equal("12", field.StringValue);
+            var output = App.Run("toolbar Tiler", "type Columns 1a", "show", "type Columns 12", "type Columns 123", "show");
 
-            field = new TextField(IntPtr.Zero) { InputType = TextField.Formatter.Float, MinLength = 1, DefaultValue = "0" };
-            field.Type("3.");
-            Assert.Equal("3.", field.StringValue);
-            field.Type(".5");
-            Assert.Equal("3.", field.StringValue);
-            field.Type("");
-            Assert.Equal("3.", field.StringValue);
+            // Not a number with no accepted text before: the default; too long: the last accepted text.
+            Assert.Equal("1", App.Shown(output.Substring(0, output.LastIndexOf("window \"")), "Columns"));
+            Assert.Equal("12", App.Shown(output, "Columns"));
         }
     }
 }

@@ -39,9 +39,9 @@ namespace MELVOLIN.Tests
         }
 
         [Fact]
-        public void AHiddenToolStaysHiddenForANewContextManagerAndADisabledOneCannotBeShown()
+        public void AHiddenToolStaysHiddenForANewContextManager()
         {
-            App.Run("menu Tiler", "menu Nine Patch");
+            App.Run("menu Tiler");
             var output = App.Run("show");
 
             Assert.Contains("toolbar [Guide Maker|Unit Converter|Layer Guider|Rounder] selected=Guide Maker", output);

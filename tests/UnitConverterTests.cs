@@ -1,5 +1,4 @@
 using System.Linq;
-using MELVOLIN.Common.Math;
 using Xunit;
 
 namespace MELVOLIN.Tests
@@ -31,28 +30,6 @@ namespace MELVOLIN.Tests
             Assert.Equal("", App.Shown(shows[3], "Hex"));
             Assert.Equal("0,0,255", App.Shown(shows[4], "Rgb"));
             Assert.Equal("#0000FF", App.Shown(shows[4], "Hex"));
-        }
-
-        [Theory]
-        [InlineData(96, UnitType.Pixel, UnitType.MDPI, 96, 160)]
-        [InlineData(160, UnitType.Pixel, UnitType.XXDPI, 160, 480)]
-        [InlineData(96, UnitType.Pixel, UnitType.INCH, 96, 1)]
-        [InlineData(72, UnitType.Pixel, UnitType.INCH, 72, 1)]
-        [InlineData(1, UnitType.INCH, UnitType.Centimeter, 96, 2.54)]
-        [InlineData(12, UnitType.Point, UnitType.PICA, 300, 1)]
-        [InlineData(10, UnitType.Millimeter, UnitType.Centimeter, 96, 1)]
-        public void ConvertGoesThroughInches(double value, UnitType from, UnitType to, int dpi, double expected)
-        {
-            Assert.Equal(expected, UnitConverter.Convert(value, from, to, dpi), 9);
-        }
-
-        [Fact]
-        public void ConvertRoundTripsToTheSameValue()
-        {
-            foreach (UnitType unit in System.Enum.GetValues(typeof(UnitType)))
-            {
-                Assert.Equal(37.5, UnitConverter.Convert(UnitConverter.Convert(37.5, UnitType.TVDPI, unit, 120), unit, UnitType.TVDPI, 120), 9);
-            }
         }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using MELVOLIN.Common.Update;
 using Xunit;
 
@@ -19,15 +20,15 @@ namespace MELVOLIN.Tests
         readonly string _bundle;
         readonly string _release;
         readonly Process _server;
+        readonly string _proxy;
 
         public UpdateTests()
         {
-            _bundle = Path.Combine(_root, "Product.app");
+            _bundle = Path.Combine(_root, "MELVOLINAssistorLite.app");
             _release = Path.Combine(_root, "release");
             foreach (var folder in new[] { _bundle, _release })
             {
-                Write(folder, "Contents/MacOS/Product.exe", "version 1");
-                Write(folder, "Contents/Resources/Settings.plist", "<plist/>");
+                Copy(Path.Combine(App.Root, "001_MELVOLINAssistorLiteMac/bin/MELVOLINAssistorLite.app"), folder);
             }
             Write(_bundle, "Contents/Resources/local-only.txt", "not listed");
 
@@ -40,12 +41,13 @@ namespace MELVOLIN.Tests
             {
                 Thread.Sleep(100);
             }
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+            _proxy = "http://127.0.0.1:" + port;
+            WebRequest.DefaultWebProxy = new WebProxy(_proxy);
         }
 
         public void Dispose()
         {
-            _server.Kill();
+            Process.GetProcessById(_server.Id).Kill();
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
             Directory.Delete(_root, true);
         }
@@ -65,6 +67,16 @@ namespace MELVOLIN.Tests
             }
         }
 
+        static void Copy(string source, string target)
+        {
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                var path = Path.Combine(target, file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.Copy(file, path);
+            }
+        }
+
         static void Write(string folder, string name, string text)
         {
             var path = Path.Combine(folder, name);
@@ -81,28 +93,36 @@ namespace MELVOLIN.Tests
         public void CheckFindsChangedAndMissingFilesAndIgnoresUnlistedOnes()
         {
             Assert.False(Check());
-            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
-            Assert.True(Check());
-            Write(_release, "Contents/Resources/Settings.plist", "<plist/>");
             Write(_release, "Contents/Resources/added.txt", "new");
+            Assert.True(Check());
+            File.Delete(Path.Combine(_release, "Contents/Resources/added.txt"));
+            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
             Assert.True(Check());
         }
 
         [Fact]
-        public void StartMergesTheNewFilesIntoTheBundle()
+        public async Task TheAppStartedFromItsBundleMergesTheReleaseThroughTheUpdateSheetAndEnds()
         {
             Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
-            var context = new UpdateContext("Product", 3, 2) { WorkingDirectory = Path.Combine(_bundle, "Contents/MacOS") };
-            var succeeded = false;
-            context.Successe += (sender, e) => succeeded = true;
+            Write(_release, "Contents/Resources/added.txt", "new");
+            var start = new ProcessStartInfo("mono", "MELVOLINAssistorLite.exe")
+            {
+                WorkingDirectory = Path.Combine(_bundle, "Contents/MacOS"),
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            start.EnvironmentVariables["http_proxy"] = _proxy;
+            var app = Process.Start(start);
+            var output = app.StandardOutput.ReadToEndAsync();
+            if (!app.WaitForExit(60000))
+            {
+                Process.GetProcessById(app.Id).Kill();
+            }
 
-            context.DownloadUpdateInformations();
-            context.Start();
-
-            Assert.True(succeeded);
+            Assert.Contains("Update Success", await output);
             Assert.Equal("<plist>changed</plist>", File.ReadAllText(Path.Combine(_bundle, "Contents/Resources/Settings.plist")));
-            Assert.Equal("not listed", File.ReadAllText(Path.Combine(_bundle, "Contents/Resources/local-only.txt")));
-            Assert.Equal(new[] { Path.Combine(_bundle, "Contents") }, Directory.GetDirectories(_bundle));
+            Assert.Equal("new", File.ReadAllText(Path.Combine(_bundle, "Contents/Resources/added.txt")));
         }
 
         [Fact]

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo ("MELVOLIN.Tests")]
-
 namespace MonoMac.Foundation
 {
 	public delegate void NSAction ();
