@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web.Script.Serialization;
-using MELVOLIN.Assistor.Lite.Core.Contexts;
 using MELVOLIN.Assistor.Lite.Mac;
 using MonoMac.Foundation;
 using Xunit;
@@ -25,6 +24,8 @@ namespace MELVOLIN.Tests
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
         public static string Document;
+        // Where LogContext writes the log.
+        static readonly string LogFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MELVOLIN", "AssistorLite.log");
 
         static App()
         {
@@ -120,12 +121,12 @@ namespace MELVOLIN.Tests
 
         public static int LogMark()
         {
-            return File.Exists(LogContext.LogFile) ? File.ReadAllLines(LogContext.LogFile).Length : 0;
+            return File.Exists(LogFile) ? File.ReadAllLines(LogFile).Length : 0;
         }
 
         public static string[] LogSince(int mark)
         {
-            return File.ReadAllLines(LogContext.LogFile).Skip(mark).ToArray();
+            return File.ReadAllLines(LogFile).Skip(mark).ToArray();
         }
     }
 }

@@ -11,20 +11,20 @@ using MonoMac.Foundation;
 
 namespace MonoMac.AppKit
 {
-	public enum NSCellStateValue { Mixed = -1, Off = 0, On = 1 }
-	public enum NSWindowLevel { Normal = 0, Floating = 3, ModalPanel = 8 }
-	[Flags] public enum NSWindowStyle { Borderless = 0, Titled = 1, Closable = 2, Miniaturizable = 4, Resizable = 8 }
-	public enum NSBackingStore { Retained = 0, Nonretained = 1, Buffered = 2 }
-	public enum NSToolbarDisplayMode { Default, IconAndLabel, Icon, Label }
-	public enum NSToolbarSizeMode { Default, Regular, Small }
-	public enum NSCellImagePosition { NoImage, ImageOnly, ImageLeft, ImageRight, ImageBelow, ImageAbove, ImageOverlaps }
+	public enum NSCellStateValue { Off = 0, On = 1 }
+	public enum NSWindowLevel { Normal = 0, ModalPanel = 8 }
+	[Flags] public enum NSWindowStyle { Titled = 1 }
+	public enum NSBackingStore { Buffered = 2 }
+	public enum NSToolbarDisplayMode { Icon }
+	public enum NSToolbarSizeMode { Small }
+	public enum NSCellImagePosition { ImageOnly }
 	public enum NSPanelButtonType { Cancel = 0, Ok = 1 }
-	public enum NSBitmapImageFileType { Tiff, Bmp, Gif, Jpeg, Png, Jpeg2000 }
-	public enum NSProgressIndicatorStyle { Bar, Spinning }
-	public enum NSViewLayerContentsPlacement { ScaleAxesIndependently, ScaleProportionallyToFit, ScaleProportionallyToFill, Center, Top, TopRight, Right, BottomRight, Bottom, BottomLeft, Left, TopLeft }
-	public enum NSBoxType { NSBoxPrimary, NSBoxSecondary, NSBoxSeparator, NSBoxOldStyle, NSBoxCustom }
-	public enum NSBorderType { NoBorder, LineBorder, BezelBorder, GrooveBorder }
-	[Flags] public enum NSDragOperation { None = 0, Copy = 1, Link = 2, Generic = 4 }
+	public enum NSBitmapImageFileType { Gif, Jpeg, Png }
+	public enum NSProgressIndicatorStyle { Bar }
+	public enum NSViewLayerContentsPlacement { TopLeft }
+	public enum NSBoxType { NSBoxCustom }
+	public enum NSBorderType { NoBorder }
+	[Flags] public enum NSDragOperation { None = 0, Copy = 1 }
 
 	public delegate NSToolbarItem NSToolbarWillInsert (NSToolbar toolbar, string itemIdentifier, bool willBeInserted);
 	public delegate string[] NSToolbarIdentifiers (NSToolbar toolbar);
@@ -172,7 +172,6 @@ namespace MonoMac.AppKit
 		public NSControl (RectangleF frame) : base (frame) { Enabled = true; }
 
 		public bool Enabled { get; set; }
-		public virtual int Tag { get; set; }
 		public NSFont Font { get; set; }
 		public event EventHandler Activated;
 
@@ -235,7 +234,6 @@ namespace MonoMac.AppKit
 		public NSButton () { Init (); }
 		public NSButton (IntPtr handle) : base (handle) { Init (); }
 		public NSButton (NSCoder coder) : base (coder) { Init (); }
-		public NSButton (RectangleF frame) : base (frame) { Init (); }
 
 		void Init ()
 		{
@@ -246,7 +244,6 @@ namespace MonoMac.AppKit
 		public string Title { get { return Cell.Title; } set { Cell.Title = value; } }
 		public string AlternateTitle { get; set; }
 		public NSCellStateValue State { get { return Cell.State; } set { Cell.State = value; } }
-		public override int Tag { get { return Cell.Tag; } set { Cell.Tag = value; } }
 		public NSCellImagePosition ImagePosition { get; set; }
 
 		public override void PerformClick (NSObject sender)
@@ -317,8 +314,6 @@ namespace MonoMac.AppKit
 	{
 		internal readonly List<string> Values = new List<string> ();
 
-		public NSComboBox () { }
-		public NSComboBox (IntPtr handle) : base (handle) { }
 		public NSComboBox (NSCoder coder) : base (coder) { }
 
 		public int SelectedIndex { get; private set; }
@@ -359,8 +354,6 @@ namespace MonoMac.AppKit
 	{
 		internal readonly List<NSCell> CellList = new List<NSCell> ();
 
-		public NSMatrix () { }
-		public NSMatrix (IntPtr handle) : base (handle) { }
 		public NSMatrix (NSCoder coder) : base (coder) { }
 
 		public NSCell[] Cells { get { return CellList.ToArray (); } }
@@ -400,8 +393,6 @@ namespace MonoMac.AppKit
 
 	public class NSColorWell : NSControl
 	{
-		public NSColorWell () { Color = NSColor.White; }
-		public NSColorWell (IntPtr handle) : base (handle) { Color = NSColor.White; }
 		public NSColorWell (NSCoder coder) : base (coder) { Color = NSColor.White; }
 
 		public NSColor Color { get; set; }
@@ -435,7 +426,6 @@ namespace MonoMac.AppKit
 
 	public class NSImageView : NSControl
 	{
-		public NSImageView () { }
 		public NSImageView (IntPtr handle) : base (handle) { }
 		public NSImageView (NSCoder coder) : base (coder) { }
 
@@ -486,7 +476,6 @@ namespace MonoMac.AppKit
 	public class NSBox : NSView
 	{
 		public NSBox (RectangleF frame) : base (frame) { }
-		public NSBox (NSCoder coder) : base (coder) { }
 
 		public NSBoxType BoxType { get; set; }
 		public NSBorderType BorderType { get; set; }
@@ -496,7 +485,6 @@ namespace MonoMac.AppKit
 	public class NSProgressIndicator : NSView
 	{
 		public NSProgressIndicator (RectangleF frame) : base (frame) { Indeterminate = true; MaxValue = 100; }
-		public NSProgressIndicator (NSCoder coder) : base (coder) { Indeterminate = true; MaxValue = 100; }
 
 		public double MaxValue { get; set; }
 		public double DoubleValue { get; set; }
@@ -513,7 +501,6 @@ namespace MonoMac.AppKit
 	{
 		readonly List<NSMenuItem> items = new List<NSMenuItem> ();
 
-		public string Title { get; set; }
 		public int Count { get { return items.Count; } }
 
 		public void AddItem (NSMenuItem newItem) { items.Add (newItem); }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace MonoMac.CoreGraphics
 {
-	public enum CGColorRenderingIntent { Default, AbsoluteColorimetric, RelativeColorimetric, Perceptual, Saturation }
+	public enum CGColorRenderingIntent { Default }
 
 	public class CGDataProvider
 	{

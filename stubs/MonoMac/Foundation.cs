@@ -21,7 +21,6 @@ namespace MonoMac.Foundation
 	[AttributeUsage (AttributeTargets.All)]
 	public class ExportAttribute : Attribute
 	{
-		public ExportAttribute () { }
 		public ExportAttribute (string selector) { Selector = selector; }
 		public string Selector { get; private set; }
 	}
@@ -37,10 +36,8 @@ namespace MonoMac.Foundation
 		internal string OutletName;
 
 		public NSObject () { }
-		public NSObject (IntPtr handle) { Handle = handle; }
+		public NSObject (IntPtr handle) { }
 		public NSObject (NSCoder coder) { }
-
-		public IntPtr Handle { get; private set; }
 
 		/// <summary>Runs the action on the main loop and waits for it, as Cocoa does.</summary>
 		public void InvokeOnMainThread (NSAction action)

@@ -20,7 +20,6 @@ namespace MonoMac.AppKit
 			{ "window", typeof (NSWindow) }, { "view", typeof (NSView) }, { "customView", typeof (NSView) },
 			{ "button", typeof (NSButton) }, { "textField", typeof (NSTextField) }, { "comboBox", typeof (NSComboBox) },
 			{ "popUpButton", typeof (NSPopUpButton) }, { "matrix", typeof (NSMatrix) }, { "colorWell", typeof (NSColorWell) },
-			{ "imageView", typeof (NSImageView) }, { "box", typeof (NSBox) }, { "progressIndicator", typeof (NSProgressIndicator) },
 			{ "toolbar", typeof (NSToolbar) }, { "menu", typeof (NSMenu) }, { "menuItem", typeof (NSMenuItem) },
 			{ "customObject", typeof (NSObject) },
 		};
@@ -133,7 +132,6 @@ namespace MonoMac.AppKit
 			var id = (string)element.Attribute ("id");
 			if (id != null)
 				objects [id] = menu;
-			menu.Title = (string)element.Attribute ("title") ?? menu.Title;
 			var items = element.Element ("items");
 			if (items != null) {
 				foreach (var itemElement in items.Elements ("menuItem"))

@@ -34,8 +34,7 @@ def information(base_url):
                 "MD5": base64.b64encode(hashlib.md5(data).digest()).decode(),
                 "Length": len(data),
             })
-    return {"DownloadUrl": base_url, "BaseDirectory": "/files", "StartupFile": None,
-            "IsUploading": False, "Items": items}
+    return {"DownloadUrl": base_url, "BaseDirectory": "/files", "Items": items}
 
 
 class Handler(BaseHTTPRequestHandler):
@@ -46,8 +45,8 @@ class Handler(BaseHTTPRequestHandler):
             host = url.netloc or self.headers.get("Host", "127.0.0.1:%d" % PORT)
             return self.reply(200, json.dumps(information("http://" + host)).encode(), "application/json")
         if path.startswith("/files/"):
-            file = os.path.realpath(os.path.join(FOLDER, path[len("/files/"):]))
-            if file.startswith(FOLDER + os.sep) and os.path.isfile(file):
+            file = os.path.join(FOLDER, path[len("/files/"):])
+            if os.path.isfile(file):
                 with open(file, "rb") as f:
                     return self.reply(200, f.read(), "application/octet-stream")
         self.reply(404, b"not found", "text/plain")

@@ -86,13 +86,12 @@ namespace MELVOLIN.Assistor.Lite.Tools
         public bool Is2xSuffix { get { return Get<bool>(); } set { Set(value); } }
 
         /// <summary>
-        /// Holds back the saving until the scope is disposed, when save is true; else the writes
-        /// under it are not saved.
+        /// Holds back the saving until the scope is disposed.
         /// </summary>
         public IDisposable OpenScope(bool save)
         {
             _openScopes++;
-            return new Scope(this, save);
+            return new Scope(this);
         }
 
         private T Get<T>([CallerMemberName] string name = null)
@@ -112,11 +111,7 @@ namespace MELVOLIN.Assistor.Lite.Tools
 
         private static ISettingContext Setting
         {
-            get
-            {
-                var contextManager = ContextManager.GetContextManager<AssistorLiteContextManager>();
-                return contextManager == null ? null : contextManager.Setting;
-            }
+            get { return ContextManager.GetContextManager<AssistorLiteContextManager>().Setting; }
         }
 
         /// <summary>
@@ -124,10 +119,6 @@ namespace MELVOLIN.Assistor.Lite.Tools
         /// </summary>
         private void Save()
         {
-            if (Setting == null)
-            {
-                return;
-            }
             Setting.SetString(SettingKey, string.Join("\n", _values.Select(v =>
                 v.Key + "=" + Convert.ToString(v.Value is Enum ? Convert.ToInt32(v.Value) : v.Value, CultureInfo.InvariantCulture))));
             Setting.Save();
@@ -135,7 +126,7 @@ namespace MELVOLIN.Assistor.Lite.Tools
 
         private void Load()
         {
-            if (Setting == null || !Setting.Contains(SettingKey))
+            if (!Setting.Contains(SettingKey))
             {
                 return;
             }
@@ -156,27 +147,20 @@ namespace MELVOLIN.Assistor.Lite.Tools
 
         private class Scope : IDisposable
         {
-            private LayerGuiderOptions _options;
-            private readonly bool _save;
+            private readonly LayerGuiderOptions _options;
 
-            public Scope(LayerGuiderOptions options, bool save)
+            public Scope(LayerGuiderOptions options)
             {
                 _options = options;
-                _save = save;
             }
 
             public void Dispose()
             {
-                if (_options == null)
-                {
-                    return;
-                }
                 _options._openScopes--;
-                if (_save && _options._openScopes == 0)
+                if (_options._openScopes == 0)
                 {
                     _options.Save();
                 }
-                _options = null;
             }
         }
     }

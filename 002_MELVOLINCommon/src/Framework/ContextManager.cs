@@ -13,19 +13,13 @@ namespace MELVOLIN.Common.Framework
 
         protected ContextManager()
         {
-            lock (Managers)
-            {
-                Managers[GetType()] = this;
-            }
+            Managers[GetType()] = this;
         }
 
         public static T GetContextManager<T>() where T : ContextManager
         {
-            lock (Managers)
-            {
-                ContextManager manager;
-                return Managers.TryGetValue(typeof(T), out manager) ? (T)manager : null;
-            }
+            ContextManager manager;
+            return Managers.TryGetValue(typeof(T), out manager) ? (T)manager : null;
         }
 
         public abstract void Initialize();

@@ -22,12 +22,9 @@ namespace MELVOLIN.Common.Framework
         /// </summary>
         public static void RegisterAssembly(Assembly assembly)
         {
-            lock (Assemblies)
+            if (Assemblies.Add(assembly))
             {
-                if (Assemblies.Add(assembly))
-                {
-                    Catalog.Catalogs.Add(new AssemblyCatalog(assembly));
-                }
+                Catalog.Catalogs.Add(new AssemblyCatalog(assembly));
             }
         }
 

@@ -11,7 +11,7 @@ namespace MELVOLIN.Assistor.Lite.Core.Contexts
     /// </summary>
     public class LogContext : IContext, IInitializer, IDisposable
     {
-        public static string LogFile
+        private static string LogFile
         {
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MELVOLIN", "AssistorLite.log"); }
         }
@@ -31,18 +31,12 @@ namespace MELVOLIN.Assistor.Lite.Core.Contexts
 
         public void Append(LogType type, LogSubType subType, AssistorLogType assistorType, string value, string message)
         {
-            lock (this)
-            {
-                _writer.WriteLine("{0:yyyy-MM-dd HH:mm:ss}\t{1}\t{2}\t{3}\t{4}\t{5}", DateTime.Now, type, subType, assistorType, value, message);
-            }
+            _writer.WriteLine("{0:yyyy-MM-dd HH:mm:ss}\t{1}\t{2}\t{3}\t{4}\t{5}", DateTime.Now, type, subType, assistorType, value, message);
         }
 
         public void Dispose()
         {
-            lock (this)
-            {
-                _writer.Dispose();
-            }
+            _writer.Dispose();
         }
     }
 }

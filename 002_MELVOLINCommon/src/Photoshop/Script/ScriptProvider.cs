@@ -19,15 +19,12 @@ namespace MELVOLIN.Common.Photoshop.Script
         /// </summary>
         public static void Initialize()
         {
-            lock (Scripts)
+            foreach (ScriptMethodType method in Enum.GetValues(typeof(ScriptMethodType)))
             {
-                foreach (ScriptMethodType method in Enum.GetValues(typeof(ScriptMethodType)))
+                using (var stream = typeof(ScriptProvider).Assembly.GetManifestResourceStream("MELVOLIN.Common.Photoshop.Script." + method + ".js"))
+                using (var reader = new StreamReader(stream))
                 {
-                    using (var stream = typeof(ScriptProvider).Assembly.GetManifestResourceStream("MELVOLIN.Common.Photoshop.Script." + method + ".js"))
-                    using (var reader = new StreamReader(stream))
-                    {
-                        Scripts[method] = reader.ReadToEnd();
-                    }
+                    Scripts[method] = reader.ReadToEnd();
                 }
             }
         }
@@ -46,10 +43,7 @@ namespace MELVOLIN.Common.Photoshop.Script
                     script.AppendFormat("var {0} = {1};\n", arg.Key, ToJavaScript(arg.Value));
                 }
             }
-            lock (Scripts)
-            {
-                script.Append(Scripts[method]);
-            }
+            script.Append(Scripts[method]);
             var appleScript = "tell application id \"com.adobe.Photoshop\" to do javascript \""
                 + script.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
             SystemUtils.Execute("osascript", string.Empty, appleScript);
@@ -60,14 +54,6 @@ namespace MELVOLIN.Common.Photoshop.Script
             if (value == null)
             {
                 return "null";
-            }
-            if (value is bool)
-            {
-                return (bool)value ? "true" : "false";
-            }
-            if (value is string)
-            {
-                return "\"" + ((string)value).Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n") + "\"";
             }
             return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
