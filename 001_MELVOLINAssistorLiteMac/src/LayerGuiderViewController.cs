@@ -236,7 +236,7 @@ namespace MELVOLIN.Assistor.Lite.Mac {
     [System.ComponentModel.Composition.Export(typeof(ILiteTool))]
     [System.ComponentModel.Composition.ExportMetadata("Name", "Layer Guider")]
     [System.ComponentModel.Composition.ExportMetadata("IconSelected", "tab_layer.png")]
-    [System.ComponentModel.Composition.ExportMetadata("Height", 120.0)]
+    [System.ComponentModel.Composition.ExportMetadata("Height", 190.0)]
     [Register("LayerGuiderViewController")]
     public class LayerGuiderViewController : NSViewController, ILiteTool
     {

@@ -104,6 +104,9 @@ namespace MonoMac.AppKit
 		public NSView (NSCoder coder) : base (coder) { }
 		public NSView (RectangleF frame) { Frame = frame; }
 
+		/// <summary>The top view of a loaded XIB: a panel, whose parent the XIB does not lay out.</summary>
+		internal bool NibRoot;
+
 		public RectangleF Frame { get; set; }
 		public bool Hidden { get; set; }
 		public NSView Superview { get; private set; }
@@ -209,7 +212,8 @@ namespace MonoMac.AppKit
 		public NSTextField (NSCoder coder) : base (coder) { }
 		public NSTextField (RectangleF frame) : base (frame) { }
 
-		public bool Editable { get; set; }
+		/// <summary>A field made in code is editable, as in Cocoa; a XIB's says so in its cell.</summary>
+		public bool Editable { get; set; } = true;
 		public bool Bordered { get; set; }
 		public bool Bezeled { get; set; }
 		public bool DrawsBackground { get; set; }

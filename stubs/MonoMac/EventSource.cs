@@ -93,14 +93,20 @@ namespace MonoMac.AppKit
 					menuItem.RaiseActivated ();
 				return;
 			case "click":
-				Click (Find (app, rest));
+				var clicked = Find (app, rest);
+				CheckInside (clicked, rest);
+				Click (clicked);
 				return;
 			}
 			var target = Find (app, words [0]);
 			if (target is NSControl && !((NSControl)target).Enabled)
 				throw new InvalidOperationException (words [0] + " is disabled");
+			if (parts [0] != "drop")
+				CheckInside (target, words [0]);
 			switch (parts [0]) {
 			case "type":
+				if (!((NSTextField)target).Editable)
+					throw new InvalidOperationException (words [0] + " is not editable");
 				((NSTextField)target).Type (last);
 				return;
 			case "select":
@@ -141,6 +147,18 @@ namespace MonoMac.AppKit
 			if (!control.Enabled)
 				throw new InvalidOperationException ((control.OutletName ?? "control") + " is disabled");
 			control.MouseDown (new NSEvent ());
+		}
+
+		/// <summary>Refuses a control that its parent, or a view above it in its panel or sheet, cuts off.</summary>
+		static void CheckInside (NSObject target, string name)
+		{
+			var view = target is NSCell ? ((NSCell)target).Control : (NSView)target;
+			for (; view.Superview != null && !view.NibRoot; view = view.Superview) {
+				var frame = view.Frame;
+				var parent = view.Superview.Frame;
+				if (frame.X < 0 || frame.Y < 0 || frame.Right > parent.Width || frame.Bottom > parent.Height)
+					throw new InvalidOperationException (name + " lies outside its view");
+			}
 		}
 
 		static IEnumerable<NSMenuItem> MenuItems (NSMenu menu)

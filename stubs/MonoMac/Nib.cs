@@ -36,6 +36,8 @@ namespace MonoMac.AppKit
 					NSApplication.SharedApplication.MainMenu = (NSMenu)created;
 				if (created is NSWindow && (string)element.Attribute ("visibleAtLaunch") == "YES")
 					windows.Add ((NSWindow)created);
+				if (created is NSView)
+					((NSView)created).NibRoot = true;
 			}
 			foreach (var outlet in root.Descendants ("outlet")) {
 				var source = objects [(string)outlet.Parent.Parent.Attribute ("id")];
@@ -212,6 +214,8 @@ namespace MonoMac.AppKit
 					Menu (popUp.Menu, menu, objects);
 			} else if (control != null && cellElement != null) {
 				control.StringValue = (string)cellElement.Attribute ("title") ?? string.Empty;
+				if (control is NSTextField)
+					((NSTextField)control).Editable = (string)cellElement.Attribute ("editable") == "YES";
 				var combo = control as NSComboBox;
 				var values = cellElement.Element ("objectValues");
 				if (combo != null && values != null)
