@@ -3,16 +3,20 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using MELVOLIN.Common.Update;
+using Mono.Unix;
 using Xunit;
 
 namespace MELVOLIN.Tests
 {
     /// <summary>
-    /// The update check and merge against the update-service stand-in serving a release folder.
+    /// The update check and merge against the update-service stand-in serving a release folder
+    /// over TLS, with its certificate trusted by this process and by the app's Mono store.
     /// </summary>
     public class UpdateTests : IDisposable
     {
@@ -21,6 +25,8 @@ namespace MELVOLIN.Tests
         readonly string _release;
         readonly Process _server;
         readonly string _proxy;
+        readonly string _config;
+        bool _overTls;
 
         public UpdateTests()
         {
@@ -36,19 +42,31 @@ namespace MELVOLIN.Tests
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            _server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" {2}", Path.Combine(App.Root, "stubs/update-service/server.py"), _release, port)) { UseShellExecute = false });
+            var certificate = Path.Combine(_root, "update.pem");
+            _server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" {2} \"{3}\"", Path.Combine(App.Root, "stubs/update-service/server.py"), _release, port, certificate)) { UseShellExecute = false });
             for (var i = 0; i < 100 && !Listening(port); i++)
             {
                 Thread.Sleep(100);
             }
             _proxy = "http://127.0.0.1:" + port;
             WebRequest.DefaultWebProxy = new WebProxy(_proxy);
+            var hash = new X509Certificate(certificate).GetCertHashString();
+            ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
+            {
+                _overTls = true;
+                return errors == SslPolicyErrors.None || cert.GetCertHashString() == hash;
+            };
+            _config = Path.Combine(_root, "config");
+            var sync = new ProcessStartInfo("cert-sync", string.Format("--quiet --user \"{0}\"", certificate)) { UseShellExecute = false };
+            sync.EnvironmentVariables["XDG_CONFIG_HOME"] = _config;
+            Process.Start(sync).WaitForExit();
         }
 
         public void Dispose()
         {
             Process.GetProcessById(_server.Id).Kill();
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+            ServicePointManager.ServerCertificateValidationCallback = null;
             Directory.Delete(_root, true);
         }
 
@@ -89,22 +107,9 @@ namespace MELVOLIN.Tests
             return UpdateContext.CheckForUpdate(3, 2, Path.Combine(_bundle, "Contents/MacOS"));
         }
 
-        [Fact]
-        public void CheckFindsChangedAndMissingFilesAndIgnoresUnlistedOnes()
+        /// <summary>Starts the app from its bundle as its own process, through the stand-in, and returns what it printed.</summary>
+        async Task<string> RunApp()
         {
-            Assert.False(Check());
-            Write(_release, "Contents/Resources/added.txt", "new");
-            Assert.True(Check());
-            File.Delete(Path.Combine(_release, "Contents/Resources/added.txt"));
-            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
-            Assert.True(Check());
-        }
-
-        [Fact]
-        public async Task TheAppStartedFromItsBundleMergesTheReleaseThroughTheUpdateSheetAndEnds()
-        {
-            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
-            Write(_release, "Contents/Resources/added.txt", "new");
             var start = new ProcessStartInfo("mono", "MELVOLINAssistorLite.exe")
             {
                 WorkingDirectory = Path.Combine(_bundle, "Contents/MacOS"),
@@ -113,14 +118,48 @@ namespace MELVOLIN.Tests
                 RedirectStandardOutput = true
             };
             start.EnvironmentVariables["http_proxy"] = _proxy;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = _config;
             var app = Process.Start(start);
             var output = app.StandardOutput.ReadToEndAsync();
             if (!app.WaitForExit(60000))
             {
                 Process.GetProcessById(app.Id).Kill();
             }
+            return await output;
+        }
 
-            Assert.Contains("Update Success", await output);
+        UpdateContext Context(params string[] names)
+        {
+            var context = new UpdateContext("Product", 3, 2) { WorkingDirectory = _bundle };
+            context.UpdateInformation = new UpdateInformation { DownloadUrl = "http://update-service.example", Items = new List<CloudStorageFile>() };
+            foreach (var name in names)
+            {
+                context.UpdateInformation.Items.Add(new CloudStorageFile { FileName = name, FilePath = "/files" + name, MD5 = "x", Length = 1 });
+            }
+            return context;
+        }
+
+        [Fact]
+        public void CheckFindsChangedAndMissingFilesAndIgnoresUnlistedOnes()
+        {
+            Assert.False(Check());
+            Assert.True(_overTls);
+            Write(_release, "Contents/Resources/added.txt", "new");
+            Assert.True(Check());
+            File.Delete(Path.Combine(_release, "Contents/Resources/added.txt"));
+            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
+            Assert.True(Check());
+            // A folder outside any bundle is checked as itself.
+            Assert.False(UpdateContext.CheckForUpdate(3, 2, _release));
+        }
+
+        [Fact]
+        public async Task TheAppStartedFromItsBundleMergesTheReleaseThroughTheUpdateSheetAndEnds()
+        {
+            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
+            Write(_release, "Contents/Resources/added.txt", "new");
+
+            Assert.Contains("Update Success", await RunApp());
             Assert.Equal("<plist>changed</plist>", File.ReadAllText(Path.Combine(_bundle, "Contents/Resources/Settings.plist")));
             Assert.Equal("new", File.ReadAllText(Path.Combine(_bundle, "Contents/Resources/added.txt")));
         }
@@ -128,20 +167,39 @@ namespace MELVOLIN.Tests
         [Fact]
         public void ANameThatClimbsOutOfTheBundleIsSkipped()
         {
-            var context = new UpdateContext("Product", 3, 2) { WorkingDirectory = _bundle };
-            context.UpdateInformation = new UpdateInformation
-            {
-                DownloadUrl = "http://update-service.example",
-                Items = new List<CloudStorageFile>
-                {
-                    new CloudStorageFile { FileName = "/../../escaped.txt", FilePath = "/files/Contents/Resources/Settings.plist", MD5 = "x", Length = 1 }
-                }
-            };
+            var context = Context("/../../escaped.txt");
+            context.UpdateInformation.Items[0].FilePath = "/files/Contents/Resources/Settings.plist";
 
             context.Start();
 
             Assert.False(File.Exists(Path.Combine(_root, "escaped.txt")));
             Assert.False(File.Exists(Path.Combine(_bundle, "escaped.txt")));
+        }
+
+        [Fact]
+        public void AFileTheServiceCannotSendFailsTheUpdateAndNothingIsMerged()
+        {
+            Write(_release, "Contents/Resources/Settings.plist", "<plist>changed</plist>");
+            var context = Context("/Contents/Resources/Settings.plist", "/Contents/Resources/missing.txt");
+            var failed = false;
+            context.Fail += delegate { failed = true; };
+            context.Successe += delegate { Assert.Fail("Successe raised"); };
+
+            context.Start();
+
+            Assert.True(failed);
+            Assert.NotEqual("<plist>changed</plist>", File.ReadAllText(Path.Combine(_bundle, "Contents/Resources/Settings.plist")));
+        }
+
+        [Fact]
+        public async Task AnUpdateThatFailsIsReportedAndLeavesTheBundleNotWorldWritable()
+        {
+            // The new release makes a folder of what was a file.
+            Write(_bundle, "Contents/Resources/Help", "old help");
+            Write(_release, "Contents/Resources/Help/index.html", "new help");
+
+            Assert.Contains("alert: Update Fail", await RunApp());
+            Assert.False(new UnixDirectoryInfo(_bundle).FileAccessPermissions.HasFlag(FileAccessPermissions.OtherWrite));
         }
     }
 }

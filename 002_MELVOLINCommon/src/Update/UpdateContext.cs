@@ -21,7 +21,7 @@ namespace MELVOLIN.Common.Update
 
         #endregion event
 
-        private const string UpdateServiceUri = "http://update-service.example/update/GetLastestVersionFiles/";
+        private const string UpdateServiceUri = "https://update-service.example/update/GetLastestVersionFiles/";
         private const string TempDownloadDirectoryName = "_StorageSyncDownload";
         private const string TempBackupDirectoryName = "_StorageSyncBackup";
 
@@ -37,6 +37,8 @@ namespace MELVOLIN.Common.Update
                 if (Environment.OSVersion.Platform == PlatformID.MacOSX || Environment.OSVersion.Platform == PlatformID.Unix)
                 {
                     var indexOf = baseDirectory.IndexOf(".app", StringComparison.OrdinalIgnoreCase);
+                    if (indexOf < 0)
+                        return baseDirectory;
                     var appFilef = baseDirectory.Substring(0, indexOf + 4);
                     return appFilef;
                 }
@@ -165,7 +167,7 @@ namespace MELVOLIN.Common.Update
 
                 OnProgressChanged(0, collection.Count, "Start Download And Update");
 
-                var client = new WebClient();
+                using (var client = new WebClient())
                 for (var i = 0; i < collection.Count; i++)
                 {
                     var item = collection[i];
@@ -202,6 +204,8 @@ namespace MELVOLIN.Common.Update
                         }
                         catch (Exception exc)
                         {
+                            if (retry == 2)
+                                throw;
                         }
                     }
                 }

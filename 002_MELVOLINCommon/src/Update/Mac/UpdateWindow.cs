@@ -74,10 +74,20 @@ namespace MELVOLIN.Common.Update.Mac
 				if(!SystemUtils.ChangePermission(Context.LocalDirectory, "777", true))
 					System.Diagnostics.Process.GetCurrentProcess().Kill();
 
-				Context.Start();
+				// Start reports a failed backup or download by its Fail event, after the state that tells why.
+				string lastState = null;
+				Context.StateChanged += message => lastState = message;
+				Context.Fail += delegate { throw new Exception(lastState); };
+				try
+				{
+					Context.Start();
+				}
+				finally
+				{
+					SystemUtils.ChangePermission(Context.LocalDirectory, "711", true);
+				}
 
 				InvokeOnMainThread (delegate {
-					SystemUtils.ChangePermission(Context.LocalDirectory, "711", false);
 					var alert = new NSAlert();
 					alert.MessageText = "Update Success";
 					alert.InformativeText = "Product is updated, please relaunch to apply changes.";
