@@ -21,7 +21,7 @@ namespace MELVOLIN.Tests
         [Fact]
         public void RgbHexAndTheWellFollowEachOther()
         {
-            var output = App.Run("toolbar Unit Converter", "type Rgb 255,128,0", "show", "type Hex #00FF00", "show", "type Rgb 300,0,0", "show", "color ColorView 0 0 255", "show");
+            var output = App.Run("toolbar Unit Converter", "type Rgb 255,128,0", "show", "type Hex #00FF00", "show", "type Rgb 300,0,0", "show", "color ColorView 0 0 255", "show", "color ColorView 128", "show");
             var shows = output.Split(new[] { "window \"" }, System.StringSplitOptions.None);
 
             Assert.Equal("#FF8000", App.Shown(shows[1], "Hex"));
@@ -30,6 +30,9 @@ namespace MELVOLIN.Tests
             Assert.Equal("", App.Shown(shows[3], "Hex"));
             Assert.Equal("0,0,255", App.Shown(shows[4], "Rgb"));
             Assert.Equal("#0000FF", App.Shown(shows[4], "Hex"));
+            // A grey from the panel's grayscale slider is converted to RGB.
+            Assert.Equal("128,128,128", App.Shown(shows[5], "Rgb"));
+            Assert.Equal("#808080", App.Shown(shows[5], "Hex"));
         }
     }
 }

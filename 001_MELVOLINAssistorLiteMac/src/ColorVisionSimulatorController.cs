@@ -9,6 +9,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 	using MonoMac.CoreGraphics;
 	using MELVOLIN.Common.Framework;
 	using MELVOLIN.Common.Framework.Service;
+	using MELVOLIN.Common.Mac;
 	using MELVOLIN.Common.Media;
 	using MELVOLIN.Assistor.Lite.Engine;
 	using MELVOLIN.Assistor.Lite.Core.ContextManager;
@@ -148,7 +149,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 					}
 
 					// Set format by filename
-					switch (Path.GetExtension (new Uri (sp.Url.AbsoluteString).AbsolutePath).ToLower ()) {
+					switch (Path.GetExtension (new Uri (sp.Url.AbsoluteString).LocalPath).ToLower ()) {
 					case ".jpg":
 						format = NSBitmapImageFileType.Jpeg;
 						break;
@@ -160,7 +161,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 						break;
 					}
 
-					this.SaveImageToFile (new Uri (sp.Url.AbsoluteString).AbsolutePath, format);
+					this.SaveImageToFile (new Uri (sp.Url.AbsoluteString).LocalPath, format);
 				}
 			}
 		}
@@ -168,11 +169,13 @@ namespace MELVOLIN.Assistor.Lite.Mac
 		private void SaveImageToFile (string fileName, NSBitmapImageFileType format)
 		{
 			try {
-				var data = this.Image.Image.AsTiff ();
+				var data = new NSBitmapImageRep (this.Image.Image.AsTiff ()).RepresentationUsingTypeProperties (format, null);
 
 				NSError error;
-				data.Save (fileName, false, out error);
-			} catch (Exception) {
+				if (!data.Save (fileName, false, out error))
+					AlertHelper.Show (error.LocalizedDescription, "Save Failed");
+			} catch (Exception ex) {
+				AlertHelper.Show (ex.Message, "Save Failed");
 			}
 		}
 
@@ -191,7 +194,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 						_originalSource = null;
 					}
 
-					_originalSource = LoadFromFile (new Uri (sp.Url.AbsoluteString).AbsolutePath);
+					_originalSource = LoadFromFile (new Uri (sp.Url.AbsoluteString).LocalPath);
 
 					this.SaveButton.Enabled = true;
 					this.RefreshBtn.Hidden = false;

@@ -78,10 +78,9 @@ namespace MELVOLIN.Assistor.Lite.Mac
                     bool valid = FileFormats.Any( f =>  f.ToUpper().Equals(ext));
                     if (valid)
                     {
-                        // AbsolutePath turns the file URL into a path, leaving percent-escapes
-                        // such as %20 in place.
-                        ResourcePath = new Uri(path).AbsolutePath;
-                        OnResourceChanged(new Uri(path).AbsolutePath);
+                        // LocalPath turns the file URL into a path, percent-escapes such as %20 decoded.
+                        ResourcePath = new Uri(path).LocalPath;
+                        OnResourceChanged(new Uri(path).LocalPath);
                         return true;
                     }
                 }

@@ -116,7 +116,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 			panel.CanChooseDirectories = true;
 
 			if ( panel.RunModal () == ( int ) NSPanelButtonType.Ok )
-				SnipsSaveDirectory.StringValue = panel.DirectoryUrl.Path;
+				SnipsSaveDirectory.StringValue = panel.Url.Path;
 		}
 
 		/// <summary>

@@ -93,7 +93,8 @@ namespace MELVOLIN.Assistor.Lite.Mac {
                 g.Clear(GetColor(color));
                 // The border is inset by one pixel so the right and bottom edges land inside the
                 // bitmap; a 14x14 swatch gets a rectangle from 0,0 to 13,13.
-                g.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black, 1), new System.Drawing.Rectangle(0, 0, width - 1, height - 1));
+                using (var pen = new System.Drawing.Pen(System.Drawing.Color.Black, 1))
+                    g.DrawRectangle(pen, new System.Drawing.Rectangle(0, 0, width - 1, height - 1));
             }
 
             return bitmap;

@@ -3,6 +3,7 @@ using System;
 using System.ComponentModel.Composition;
 
 using MELVOLIN.Common.Framework;
+using MELVOLIN.Common.Mac;
 
 using MonoMac.Foundation;
 
@@ -13,7 +14,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
     {
         #region Private Members
 
-        private NSDictionary settings = null;
+        private NSMutableDictionary settings = null;
         #endregion
 
         #region Constructors
@@ -25,22 +26,24 @@ namespace MELVOLIN.Assistor.Lite.Mac
         public SettingContext()
         {
                 string data_path = NSBundle.MainBundle.ResourcePath;
-            	settings = NSDictionary.FromFile(data_path+"/Settings.plist");
+            	settings = NSMutableDictionary.FromFile(data_path+"/Settings.plist");
         }
         #endregion
 
         #region ISettingContext Members
 
         /// <summary>
-        /// Returns true whenever the key exists, whatever the value stored under it.
+        /// Returns the value stored under the key read as True or False; the default when the key
+        /// is absent or holds neither.
         /// </summary>
         public bool GetBoolean(string key, bool defaultValue = false)
         {
             NSObject value = null;
+            bool result;
 
-            if (settings.TryGetValue((NSString)key, out value))
+            if (settings.TryGetValue((NSString)key, out value) && bool.TryParse(value.ToString(), out result))
             {
-                return true;
+                return result;
             }
 
             return defaultValue;
@@ -61,12 +64,13 @@ namespace MELVOLIN.Assistor.Lite.Mac
         }
 
         /// <summary>
-        /// Writes back into the app bundle's resource folder.
+        /// Writes back into the app bundle's resource folder; tells the user when it can't.
         /// </summary>
         public void Save()
         {
 			string data_path = NSBundle.MainBundle.ResourcePath;
-            settings.WriteToFile(data_path + "/Settings.plist", true);
+            if (!settings.WriteToFile(data_path + "/Settings.plist", true))
+                AlertHelper.Show("The settings could not be saved to " + data_path + "/Settings.plist.", "Settings Not Saved");
         }
 
         public void SetBoolean(string key, bool value)

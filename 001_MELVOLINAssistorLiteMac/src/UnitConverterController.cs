@@ -196,11 +196,13 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 
 		private void UpdateColorValues(object sender, EventArgs e)
 		{
+			// A grey or a catalog colour from the colour panel has no RGB components until converted.
+			var color = ColorView.Color.UsingColorSpace(NSColorSpace.DeviceRGBColorSpace);
 			float red=0.0f, green=0.0f, blue=0.0f, alpha=0.0f;
-			ColorView.Color.GetRgba(out red, out green, out blue, out alpha );
+			color.GetRgba(out red, out green, out blue, out alpha );
 
 			float outRed=0.0f, outGreen=0.0f, outBlue=0.0f, outAlpha=0.0f;
-			ColorView.Color.GetRgba(out outRed, out outGreen, out outBlue, out outAlpha );
+			color.GetRgba(out outRed, out outGreen, out outBlue, out outAlpha );
 
 
 			// Components are scaled from 0..1 to 0..255 and rounded, so 0.5 shows as 128 and as

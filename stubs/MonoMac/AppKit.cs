@@ -376,9 +376,16 @@ namespace MonoMac.AppKit
 		}
 	}
 
+	public class NSColorSpace : NSObject
+	{
+		public static readonly NSColorSpace DeviceRGBColorSpace = new NSColorSpace ();
+	}
+
+	/// <summary>A colour in the device RGB space, or a grey in the device white space.</summary>
 	public class NSColor : NSObject
 	{
 		float r, g, b, a;
+		bool white;
 
 		public static NSColor White { get { return FromDeviceRgba (1, 1, 1, 1); } }
 
@@ -387,10 +394,20 @@ namespace MonoMac.AppKit
 			return new NSColor { r = red, g = green, b = blue, a = alpha };
 		}
 
+		internal static NSColor FromDeviceWhite (float white, float alpha)
+		{
+			return new NSColor { r = white, g = white, b = white, a = alpha, white = true };
+		}
+
+		/// <summary>As in Cocoa, only a colour in an RGB space has RGB components.</summary>
 		public void GetRgba (out float red, out float green, out float blue, out float alpha)
 		{
+			if (white)
+				throw new InvalidOperationException ("-getRed:green:blue:alpha: not valid for a colour in the device white space; need to first convert colorspace");
 			red = r; green = g; blue = b; alpha = a;
 		}
+
+		public NSColor UsingColorSpace (NSColorSpace space) { return FromDeviceRgba (r, g, b, a); }
 
 		public override string ToString () { return string.Format ("{0} {1} {2}", Math.Round (r * 255), Math.Round (g * 255), Math.Round (b * 255)); }
 	}
@@ -424,6 +441,25 @@ namespace MonoMac.AppKit
 			using (var stream = new MemoryStream ()) {
 				Image.Save (stream, System.Drawing.Imaging.ImageFormat.Tiff);
 				return new NSData { Bytes = stream.ToArray () };
+			}
+		}
+	}
+
+	public class NSBitmapImageRep : NSObject
+	{
+		readonly NSData data;
+
+		public NSBitmapImageRep (NSData data) { this.data = data; }
+
+		public NSData RepresentationUsingTypeProperties (NSBitmapImageFileType storageType, NSDictionary properties)
+		{
+			var format = storageType == NSBitmapImageFileType.Gif ? System.Drawing.Imaging.ImageFormat.Gif
+				: storageType == NSBitmapImageFileType.Png ? System.Drawing.Imaging.ImageFormat.Png : System.Drawing.Imaging.ImageFormat.Jpeg;
+			using (var input = new MemoryStream (data.Bytes))
+			using (var image = Image.FromStream (input))
+			using (var output = new MemoryStream ()) {
+				image.Save (output, format);
+				return new NSData { Bytes = output.ToArray () };
 			}
 		}
 	}
@@ -732,7 +768,8 @@ namespace MonoMac.AppKit
 				return (int)NSPanelButtonType.Cancel;
 			path = path.Trim ();
 			Url = NSUrl.FromPath (path);
-			DirectoryUrl = NSUrl.FromPath (Directory.Exists (path) ? path : Path.GetDirectoryName (Path.GetFullPath (path)));
+			// The folder the panel shows, which holds the chosen file or folder.
+			DirectoryUrl = NSUrl.FromPath (Path.GetDirectoryName (Path.GetFullPath (path)) ?? path);
 			return (int)NSPanelButtonType.Ok;
 		}
 	}

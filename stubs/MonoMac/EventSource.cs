@@ -116,7 +116,7 @@ namespace MonoMac.AppKit
 				return;
 			case "color":
 				var rgb = last.Split (' ').Select (v => float.Parse (v, CultureInfo.InvariantCulture) / 255f).ToArray ();
-				((NSColorWell)target).Color = NSColor.FromDeviceRgba (rgb [0], rgb [1], rgb [2], 1);
+				((NSColorWell)target).Color = rgb.Length == 1 ? NSColor.FromDeviceWhite (rgb [0], 1) : NSColor.FromDeviceRgba (rgb [0], rgb [1], rgb [2], 1);
 				((NSColorWell)target).RaiseActivated ();
 				return;
 			case "drop":

@@ -99,13 +99,14 @@ namespace MonoMac.Foundation
 	/// <summary>A property-list dictionary of strings, read from and written to XML plists.</summary>
 	public class NSDictionary : NSObject
 	{
-		readonly Dictionary<NSObject, NSObject> items = new Dictionary<NSObject, NSObject> ();
+		internal readonly Dictionary<NSObject, NSObject> items = new Dictionary<NSObject, NSObject> ();
 
-		public static NSDictionary FromFile (string path)
+		public static NSDictionary FromFile (string path) { return Load (path, new NSDictionary ()); }
+
+		internal static T Load<T> (string path, T result) where T : NSDictionary
 		{
 			if (!File.Exists (path))
 				return null;
-			var result = new NSDictionary ();
 			XElement dict;
 			using (var reader = System.Xml.XmlReader.Create (path, new System.Xml.XmlReaderSettings { DtdProcessing = System.Xml.DtdProcessing.Ignore }))
 				dict = XDocument.Load (reader).Root.Element ("dict");
@@ -120,14 +121,30 @@ namespace MonoMac.Foundation
 
 		public bool ContainsKey (NSObject key) { return items.ContainsKey (key); }
 
-		public void SetValueForKey (NSObject value, NSString key) { items [key] = value; }
+		/// <summary>An immutable dictionary has no setter for its keys: key-value coding raises NSUnknownKeyException.</summary>
+		public virtual void SetValueForKey (NSObject value, NSString key)
+		{
+			throw new InvalidOperationException ("NSUnknownKeyException: this class is not key value coding-compliant for the key " + key);
+		}
 
+		/// <summary>Returns false when the file can't be written, as Cocoa does.</summary>
 		public bool WriteToFile (string path, bool useAuxiliaryFile)
 		{
 			var dict = new XElement ("dict", items.SelectMany (i => new [] { new XElement ("key", i.Key.ToString ()), new XElement ("string", i.Value.ToString ()) }));
-			new XDocument (new XElement ("plist", new XAttribute ("version", "1.0"), dict)).Save (path);
-			return true;
+			try {
+				new XDocument (new XElement ("plist", new XAttribute ("version", "1.0"), dict)).Save (path);
+				return true;
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+				return false;
+			}
 		}
+	}
+
+	public class NSMutableDictionary : NSDictionary
+	{
+		public static new NSMutableDictionary FromFile (string path) { return Load (path, new NSMutableDictionary ()); }
+
+		public override void SetValueForKey (NSObject value, NSString key) { items [key] = value; }
 	}
 
 	public class NSBundle : NSObject
@@ -146,13 +163,20 @@ namespace MonoMac.Foundation
 	{
 		public NSUrl (string url) { AbsoluteString = url; }
 
-		internal static NSUrl FromPath (string path) { return new NSUrl (new Uri (System.IO.Path.GetFullPath (path)).AbsoluteUri); }
+		internal static NSUrl FromPath (string path)
+		{
+			var full = System.IO.Path.GetFullPath (path);
+			return new NSUrl (full == "/" ? "file:///" : new Uri (full).AbsoluteUri);
+		}
 
 		public string AbsoluteString { get; private set; }
 		public string Path { get { return new Uri (AbsoluteString).LocalPath; } }
 	}
 
-	public class NSError : NSObject { }
+	public class NSError : NSObject
+	{
+		public string LocalizedDescription { get; internal set; }
+	}
 
 	public class NSNotification : NSObject { }
 
@@ -160,11 +184,17 @@ namespace MonoMac.Foundation
 	{
 		internal byte[] Bytes;
 
+		/// <summary>Returns false with the error when the file can't be written, as Cocoa does.</summary>
 		public bool Save (string file, bool auxiliaryFile, out NSError error)
 		{
 			error = null;
-			File.WriteAllBytes (file, Bytes);
-			return true;
+			try {
+				File.WriteAllBytes (file, Bytes);
+				return true;
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+				error = new NSError { LocalizedDescription = e.Message };
+				return false;
+			}
 		}
 	}
 }
