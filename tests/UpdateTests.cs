@@ -25,7 +25,7 @@ namespace MELVOLIN.Tests
         readonly string _release;
         readonly Process _server;
         readonly string _proxy;
-        readonly string _config;
+        readonly string _certificate;
         bool _overTls;
 
         public UpdateTests()
@@ -42,24 +42,20 @@ namespace MELVOLIN.Tests
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var certificate = Path.Combine(_root, "update.pem");
-            _server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" {2} \"{3}\"", Path.Combine(App.Root, "stubs/update-service/server.py"), _release, port, certificate)) { UseShellExecute = false });
+            _certificate = Path.Combine(_root, "update.pem");
+            _server = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" {2} \"{3}\"", Path.Combine(App.Root, "stubs/update-service/server.py"), _release, port, _certificate)) { UseShellExecute = false });
             for (var i = 0; i < 100 && !Listening(port); i++)
             {
                 Thread.Sleep(100);
             }
             _proxy = "http://127.0.0.1:" + port;
             WebRequest.DefaultWebProxy = new WebProxy(_proxy);
-            var hash = new X509Certificate(certificate).GetCertHashString();
+            var hash = new X509Certificate(_certificate).GetCertHashString();
             ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
             {
                 _overTls = true;
                 return errors == SslPolicyErrors.None || cert.GetCertHashString() == hash;
             };
-            _config = Path.Combine(_root, "config");
-            var sync = new ProcessStartInfo("cert-sync", string.Format("--quiet --user \"{0}\"", certificate)) { UseShellExecute = false };
-            sync.EnvironmentVariables["XDG_CONFIG_HOME"] = _config;
-            Process.Start(sync).WaitForExit();
         }
 
         public void Dispose()
@@ -107,9 +103,16 @@ namespace MELVOLIN.Tests
             return UpdateContext.CheckForUpdate(3, 2, Path.Combine(_bundle, "Contents/MacOS"));
         }
 
-        /// <summary>Starts the app from its bundle as its own process, through the stand-in, and returns what it printed.</summary>
+        /// <summary>
+        /// Starts the app from its bundle as its own process, through the stand-in whose certificate
+        /// its Mono store trusts, and returns what it printed.
+        /// </summary>
         async Task<string> RunApp()
         {
+            var config = Path.Combine(_root, "config");
+            var sync = new ProcessStartInfo("cert-sync", string.Format("--quiet --user \"{0}\"", _certificate)) { UseShellExecute = false };
+            sync.EnvironmentVariables["XDG_CONFIG_HOME"] = config;
+            Process.Start(sync).WaitForExit();
             var start = new ProcessStartInfo("mono", "MELVOLINAssistorLite.exe")
             {
                 WorkingDirectory = Path.Combine(_bundle, "Contents/MacOS"),
@@ -118,7 +121,7 @@ namespace MELVOLIN.Tests
                 RedirectStandardOutput = true
             };
             start.EnvironmentVariables["http_proxy"] = _proxy;
-            start.EnvironmentVariables["XDG_CONFIG_HOME"] = _config;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = config;
             var app = Process.Start(start);
             var output = app.StandardOutput.ReadToEndAsync();
             if (!app.WaitForExit(60000))

@@ -45,17 +45,19 @@ def information(base_url):
 
 def tls_context(certificate):
     """A TLS server context with a new self-signed certificate for HOST, written to certificate."""
-    key = os.path.join(tempfile.mkdtemp(), "key.pem")
-    subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "2", "-keyout", key,
-                    "-out", certificate, "-subj", "/CN=" + HOST, "-addext", "subjectAltName=DNS:" + HOST],
-                   check=True, capture_output=True)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
-    context.load_cert_chain(certificate, key)
-    os.remove(key)
+    with tempfile.TemporaryDirectory() as folder:
+        key = os.path.join(folder, "key.pem")
+        subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "2", "-keyout", key,
+                        "-out", certificate, "-subj", "/CN=" + HOST, "-addext", "subjectAltName=DNS:" + HOST],
+                       check=True, capture_output=True)
+        context.load_cert_chain(certificate, key)
     return context
 
 
 class Handler(BaseHTTPRequestHandler):
+    scheme = "http"
+
     def do_CONNECT(self):
         """The tunnel an https request opens through the proxy: its requests come over TLS."""
         self.send_response(200, "Connection established")
@@ -71,8 +73,7 @@ class Handler(BaseHTTPRequestHandler):
         path = unquote(url.path)
         if path.startswith("/update/GetLastestVersionFiles/"):
             host = url.netloc or self.headers.get("Host", "127.0.0.1:%d" % PORT)
-            scheme = getattr(self, "scheme", "http")
-            return self.reply(200, json.dumps(information(scheme + "://" + host)).encode(), "application/json")
+            return self.reply(200, json.dumps(information(self.scheme + "://" + host)).encode(), "application/json")
         if path.startswith("/files/"):
             file = os.path.join(FOLDER, path[len("/files/"):])
             if os.path.isfile(file):
