@@ -58,9 +58,9 @@ namespace MELVOLIN.Common.Update
             return ComputeHash(_file);
         }
 
-        public static string ComputeHash(FileInfo _file)
+        public static string ComputeHash(FileInfo file)
         {
-            using (var stream = _file.OpenRead())
+            using (var stream = file.OpenRead())
                 using (var md5 = System.Security.Cryptography.MD5.Create())
                     return Convert.ToBase64String(md5.ComputeHash(stream));
         }

@@ -39,8 +39,7 @@ namespace MELVOLIN.Common.Update
                     var indexOf = baseDirectory.IndexOf(".app", StringComparison.OrdinalIgnoreCase);
                     if (indexOf < 0)
                         return baseDirectory;
-                    var appFilef = baseDirectory.Substring(0, indexOf + 4);
-                    return appFilef;
+                    return baseDirectory.Substring(0, indexOf + 4);
                 }
                 return baseDirectory;
             }
@@ -114,9 +113,9 @@ namespace MELVOLIN.Common.Update
                         throw new Exception("Update Information is invalid. Please try again");
                     }
 
-                    foreach (var _item in info.Items)
+                    foreach (var item in info.Items)
                     {
-                        _item.FilePath = info.BaseDirectory + _item.FileName;
+                        item.FilePath = info.BaseDirectory + item.FileName;
                     }
                 }
                 UpdateInformation = info;
@@ -129,7 +128,7 @@ namespace MELVOLIN.Common.Update
         }
         private List<StorageSyncItem> BuildSyncItems(IEnumerable<LocalFile> localFiles)
         {
-            // clound items
+            // cloud items
             var itemDictionary = new Dictionary<string, StorageSyncItem>();
             foreach (var cloudStorageFile in UpdateInformation.Items)
             {
@@ -269,8 +268,8 @@ namespace MELVOLIN.Common.Update
                 if (storageSyncItem.SyncType == StorageSyncItem.StorageSyncType.Download)
                     isUpdateable = true;
             }
-            var tempsyncdatapath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "syrira_update_log_" + ProductId + "_" + ProductAlias + ".txt");
-            System.IO.File.WriteAllText(tempsyncdatapath, consolelog.ToString());
+            var tempsyncdatapath = Path.Combine(Path.GetTempPath(), "syrira_update_log_" + ProductId + "_" + ProductAlias + ".txt");
+            File.WriteAllText(tempsyncdatapath, consolelog.ToString());
             return isUpdateable;
         }
 
@@ -282,8 +281,7 @@ namespace MELVOLIN.Common.Update
             OnStateChanged("Start Update");
             OnStateChanged("Initialize Local Files");
 
-            List<LocalFile> localFiles = null;
-            localFiles = Directory.Exists(LocalDirectory)
+            var localFiles = Directory.Exists(LocalDirectory)
                 ? Directory.GetFiles(LocalDirectory, "*.*", SearchOption.AllDirectories)
                     .Select(file => new LocalFile(file, LocalDirectory))
                     .ToList()
@@ -373,8 +371,7 @@ namespace MELVOLIN.Common.Update
                     return;
                 }
 
-                var file = string.Empty;
-                file = LocalDirectory + UpdateInformation.StartupFile;
+                var file = LocalDirectory + UpdateInformation.StartupFile;
                 if (!IsWithinDirectory(file, LocalDirectory))
                 {
                     return;

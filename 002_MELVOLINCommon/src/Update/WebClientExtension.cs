@@ -13,8 +13,7 @@ namespace MELVOLIN.Common.Update
             {
                 var str = client.DownloadString(jsonRequestUrl);
                 var ser = new JavaScriptSerializer();
-                var info = ser.Deserialize<T>(str);
-                return info;
+                return ser.Deserialize<T>(str);
             }
             catch (Exception exc)
             {

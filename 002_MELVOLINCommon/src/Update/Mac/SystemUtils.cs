@@ -91,9 +91,9 @@ namespace MELVOLIN.Common.Update.Mac
                         }
 
                         var isolatedPath = isolatedfile.GetRootDir();
-                        var file_path = isolatedPath + "/process_starter";
-                        Mono.Posix.Syscall.chmod(file_path, Mono.Posix.FileMode.S_IRUSR | Mono.Posix.FileMode.S_IWUSR | Mono.Posix.FileMode.S_IXUSR | Mono.Posix.FileMode.S_IXOTH);
-                        Process.Start(file_path, "\"" + EscapeAppleScript(appPath) + "\"");
+                        var filePath = isolatedPath + "/process_starter";
+                        Mono.Posix.Syscall.chmod(filePath, Mono.Posix.FileMode.S_IRUSR | Mono.Posix.FileMode.S_IWUSR | Mono.Posix.FileMode.S_IXUSR | Mono.Posix.FileMode.S_IXOTH);
+                        Process.Start(filePath, "\"" + EscapeAppleScript(appPath) + "\"");
                     }
                 }
             }
