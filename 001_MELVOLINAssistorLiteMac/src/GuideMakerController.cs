@@ -19,7 +19,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
     [System.ComponentModel.Composition.Export(typeof(ILiteTool))]
     [ExportMetadata("Name", "Guide Maker")]
     [ExportMetadata("IconSelected", "tab_guide.png")]
-    [ExportMetadata("Height", (double)303)]
+    [ExportMetadata("Height", 303.0)]
     [ExportMetadata("MEF_ENVIRONMENT_METADATA_ORDER", 2)]
     [Register("GuideMakerController")]
     public class GuideMakerController : NSViewController, ILiteTool

@@ -300,20 +300,20 @@ namespace MELVOLIN.Assistor.Lite.Mac
                 Options.FontSize = int.Parse(this.FontSize.SelectedItem.Title);
                 // The tag is cast straight to the enum with no range check, so an item whose tag
                 // is not a defined member is stored as an undefined enum value.
-                Options.AntiAliasing = (AntialiasingType)(int)this.AntiAliasing.SelectedTag;
-                Options.Foreground = (LayerGuiderColor)(int)this.Foreground.SelectedTag;
+                Options.AntiAliasing = (AntialiasingType)this.AntiAliasing.SelectedTag;
+                Options.Foreground = (LayerGuiderColor)this.Foreground.SelectedTag;
                 Options.IsBold = this.IsBold.State == NSCellStateValue.On;
-                Options.RulerUnit = (LayerGuiderRulerUnit)(int)this.RulerUnit.SelectedTag;
-                Options.TypeUnit = (LayerGuiderTypeUnit)(int)this.TypeUnit.SelectedTag;
-                Options.ColorType = (LayerGuiderColorType)(int)this.ColorMode.SelectedTag;
+                Options.RulerUnit = (LayerGuiderRulerUnit)this.RulerUnit.SelectedTag;
+                Options.TypeUnit = (LayerGuiderTypeUnit)this.TypeUnit.SelectedTag;
+                Options.ColorType = (LayerGuiderColorType)this.ColorMode.SelectedTag;
                 Options.DisplayOnlyIntegers = this.DisplayOnlyIntegers.State == NSCellStateValue.On;
                 Options.CreateBackground = this.CreateBackground.State == NSCellStateValue.On;
                 Options.CreatePositionBackground = this.CreatePositionBackground.State == NSCellStateValue.On;
                 Options.CreateSizeBackground = this.CreateSizeBackground.State == NSCellStateValue.On;
                 Options.CreateSpacingBackground = this.CreateSpacingBackground.State == NSCellStateValue.On;
                 Options.CreateTypeInfoBackground = this.CreateTypeInfoBackground.State == NSCellStateValue.On;
-                Options.ReferencePointType = (AlignmentType)(int)this.ReferencePointType.SelectedTag;
-                Options.Background = (LayerGuiderColor)(int)this.Background.SelectedTag;
+                Options.ReferencePointType = (AlignmentType)this.ReferencePointType.SelectedTag;
+                Options.Background = (LayerGuiderColor)this.Background.SelectedTag;
                 // Stores the percentage shown in the title, 5 to 100, not the item index.
                 Options.Opacity = int.Parse(this.Opacity.SelectedItem.Title);
                 Options.CreateLayerLinks = this.CreateLayerLinks.State == NSCellStateValue.On;

@@ -78,11 +78,11 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 				TwitterButton.Activated += (s, x) => { OnNavigateURL("http://twitter.com/ExampleProduct"); };
 
 				this.UserName.Title = "Assistor PS";
-				// The arguments 3 and 2 match the byte values passed to UpdateWindow.Show below;
+				// The arguments 3 and 2 match the values passed to UpdateWindow.Show below;
 				// keep the two pairs in step.
 				if (MELVOLIN.Common.Update.UpdateContext.CheckForUpdate(3, 2, null)) {
 					System.Console.WriteLine("Require Update!!!");
-					MELVOLIN.Common.Update.Mac.UpdateWindow.Show("Assistor PS", (byte)3, (byte)2);
+					MELVOLIN.Common.Update.Mac.UpdateWindow.Show("Assistor PS", 3, 2);
 				} else
 					Console.WriteLine("Lastest Version!!!");
 			}

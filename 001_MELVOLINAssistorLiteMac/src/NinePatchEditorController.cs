@@ -15,7 +15,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
     [ExportMetadata("Name", "Nine Patch")]
     [ExportMetadata("IsEnabled", false)]
     [ExportMetadata("IconSelected", "tab_nine.png")]
-    [ExportMetadata("Height", (double)307)]
+    [ExportMetadata("Height", 307.0)]
     [ExportMetadata("MEF_ENVIRONMENT_METADATA_ORDER", 0)]
     [Register("NinePatchEditorController")]
     public class NinePatchEditorController : NSViewController, ILiteTool
