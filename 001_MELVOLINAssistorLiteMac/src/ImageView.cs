@@ -55,12 +55,12 @@ namespace MELVOLIN.Assistor.Lite.Mac {
     {
         #region 属性
 
-        private NSEvent el;
+        private NSEvent _event;
         public NSEvent Event
         {
-            get { return el; }
+            get { return _event; }
 
-            private set { el = value; }
+            private set { _event = value; }
         }
 
         #endregion

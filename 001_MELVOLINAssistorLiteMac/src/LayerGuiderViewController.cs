@@ -180,10 +180,10 @@ namespace MELVOLIN.Assistor.Lite.Mac {
         private void Initialize()
         {
             // Close버튼의 이벤트를 가로 채서 virtual Close 처리
-            var cancleButton = Window.ContentView.Subviews.OfType<NSButton>().FirstOrDefault(b => b.AlternateTitle == "Close");
-            if (cancleButton != null)
+            var closeButton = Window.ContentView.Subviews.OfType<NSButton>().FirstOrDefault(b => b.AlternateTitle == "Close");
+            if (closeButton != null)
             {
-                cancleButton.Activated += (sender, e) => {
+                closeButton.Activated += (sender, e) => {
                     this.Close();
                 };
             }
@@ -206,11 +206,7 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 
             // Keeps the sheet window so Close can end the same sheet it began.
             baseWindow = this.Window;
-            
-            if(NSApplication.SharedApplication.MainWindow == null)
-            {
 
-            }
             // The sheet is attached to MainWindow.Instance, whatever window the application
             // reports as main.
             NSApplication.SharedApplication.BeginSheet(this.Window, MainWindow.Instance);

@@ -198,9 +198,6 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 		{
 			// A grey or a catalog colour from the colour panel has no RGB components until converted.
 			var color = ColorView.Color.UsingColorSpace(NSColorSpace.DeviceRGBColorSpace);
-			float red=0.0f, green=0.0f, blue=0.0f, alpha=0.0f;
-			color.GetRgba(out red, out green, out blue, out alpha );
-
 			float outRed=0.0f, outGreen=0.0f, outBlue=0.0f, outAlpha=0.0f;
 			color.GetRgba(out outRed, out outGreen, out outBlue, out outAlpha );
 
@@ -254,8 +251,8 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 				return null;
 			}
 			string red=match.Groups[1].Value;
-			string green=match.Groups[2].Value;;
-			string blue=match.Groups[3].Value;;
+			string green=match.Groups[2].Value;
+			string blue=match.Groups[3].Value;
 
 			// Two hex digits never exceed 255, so the range check below cannot reject a hex value.
 			int iRed = Convert.ToInt16(red,16);
@@ -280,8 +277,8 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 				return null;
 			}
 			string red=match.Groups[1].Value;
-			string green=match.Groups[2].Value;;
-			string blue=match.Groups[3].Value;;
+			string green=match.Groups[2].Value;
+			string blue=match.Groups[3].Value;
 
 			int iRed = int.Parse(red);
 			int iGreen = int.Parse(green);
