@@ -93,8 +93,8 @@ namespace MELVOLIN.Assistor.Lite.Mac {
 			menuItem.State = menuItem.State == NSCellStateValue.On ? NSCellStateValue.Off : NSCellStateValue.On;
 			// The cast assumes ToolContext.ToolMetadata; any other metadata type gives null and
 			// then throws on the next line.
-			var ii = _menuItems[menuItem] as ToolContext.ToolMetadata;
-			ii.IsVisible = menuItem.State == NSCellStateValue.On;
+			var metadata = _menuItems[menuItem] as ToolContext.ToolMetadata;
+			metadata.IsVisible = menuItem.State == NSCellStateValue.On;
 
 			// Refresh toolbar.
 			var toolbar = mainWindowController.Window.Toolbar as LiteToolbar;

@@ -181,9 +181,9 @@ namespace MELVOLIN.Assistor.Lite.Mac
 
 		private void ImageOnClick (object sender, EventArgs e)
 		{
-			NSOpenPanel sp = new NSOpenPanel ();
-			sp.CanChooseDirectories = false;
-			var result = sp.RunModal (new [] { "jpg", "png", "jpeg", "bmp" });
+			NSOpenPanel panel = new NSOpenPanel ();
+			panel.CanChooseDirectories = false;
+			var result = panel.RunModal (new [] { "jpg", "png", "jpeg", "bmp" });
 
 			// A file that fails to load is ignored, and OnUpdateSource still runs on whatever
 			// source was already loaded.
@@ -194,7 +194,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 						_originalSource = null;
 					}
 
-					_originalSource = LoadFromFile (new Uri (sp.Url.AbsoluteString).LocalPath);
+					_originalSource = LoadFromFile (new Uri (panel.Url.AbsoluteString).LocalPath);
 
 					this.SaveButton.Enabled = true;
 					this.RefreshBtn.Hidden = false;

@@ -136,12 +136,12 @@ namespace MELVOLIN.Assistor.Lite.Mac
         /// </summary>
         private static int? ParseInt(string value)
         {
-            int _value = 0;
-            if (!int.TryParse(value, out _value))
+            int result = 0;
+            if (!int.TryParse(value, out result))
             {
                 return null;
             }
-            return _value;
+            return result;
         }
 
         /// <summary>

@@ -25,8 +25,8 @@ namespace MELVOLIN.Assistor.Lite.Mac
         /// </summary>
         public SettingContext()
         {
-                string data_path = NSBundle.MainBundle.ResourcePath;
-            	settings = NSMutableDictionary.FromFile(data_path+"/Settings.plist");
+                string dataPath = NSBundle.MainBundle.ResourcePath;
+            	settings = NSMutableDictionary.FromFile(dataPath+"/Settings.plist");
         }
         #endregion
 
@@ -68,9 +68,9 @@ namespace MELVOLIN.Assistor.Lite.Mac
         /// </summary>
         public void Save()
         {
-			string data_path = NSBundle.MainBundle.ResourcePath;
-            if (!settings.WriteToFile(data_path + "/Settings.plist", true))
-                AlertHelper.Show("The settings could not be saved to " + data_path + "/Settings.plist.", "Settings Not Saved");
+			string dataPath = NSBundle.MainBundle.ResourcePath;
+            if (!settings.WriteToFile(dataPath + "/Settings.plist", true))
+                AlertHelper.Show("The settings could not be saved to " + dataPath + "/Settings.plist.", "Settings Not Saved");
         }
 
         public void SetBoolean(string key, bool value)
