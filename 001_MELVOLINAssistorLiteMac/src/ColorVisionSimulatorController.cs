@@ -127,9 +127,9 @@ namespace MELVOLIN.Assistor.Lite.Mac
 				sp.CanSelectHiddenExtension = true;
 				var result = sp.RunModal ();
 
-				// A modal result of 1 means the user confirmed the panel; anything else leaves the
+				// A modal result of Ok means the user confirmed the panel; anything else leaves the
 				// file system untouched.
-				if (result == 1) {
+				if (result == (int) NSPanelButtonType.Ok) {
 					var format = NSBitmapImageFileType.Jpeg;
 
 					// Set default format
@@ -188,7 +188,7 @@ namespace MELVOLIN.Assistor.Lite.Mac
 			// A file that fails to load is ignored, and OnUpdateSource still runs on whatever
 			// source was already loaded.
 			try {
-				if (result == 1) {
+				if (result == (int) NSPanelButtonType.Ok) {
 					if (_originalSource != null) {
 						_originalSource.Dispose();
 						_originalSource = null;
